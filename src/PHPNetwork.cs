@@ -574,18 +574,36 @@ public class PHPNetwork : MonoBehaviour
 
 	public void SetMission(string user_id, int current_mission_id, Action<bool> callback = null)
 	{
+		var form = new WWWForm();
+		form.AddField("user_id", user_id);
+		form.AddField("current_mission_id", current_mission_id);
+		string[] hashValues = new string[] {user_id, current_mission_id.ToString()};
+		StartCoroutine(WaitingForResponse("set_mission.php", form, OnSetMission, hashValues, callback));
     }
 
 	void OnSetMission(string response, Action<bool> callback)
 	{
+		if (callback != null)
+		{
+			callback(response == "ok");
+		}
     }
 	
 	public void SetLevel(string user_id, int current_level, Action<bool> callback = null)
 	{
+		var form = new WWWForm();
+		form.AddField("user_id", user_id);
+		form.AddField("current_level", current_level);
+		string[] hashValues = new string[] {user_id, current_level.ToString()};
+		StartCoroutine(WaitingForResponse("set_level.php", form, OnSetLevel, hashValues, callback));
 	}
 
 	void OnSetLevel(string response, Action<bool> callback)
 	{
+		if (callback != null)
+		{
+			callback(response == "ok");
+		}
 	}
 	
 	public void SendPush(string user_id, int msg_id, Action<bool> callback = null)
