@@ -26,6 +26,7 @@ public class ShopItemView : MonoBehaviour
 
     public virtual void InitItem(string id, bool initByCick, string type = null)
     {
+        _ico.gameObject.SetActive(true);
         BaseInit(id, type);
         InventoryDMManager.I.selectSpritesRef.Add(_selectTexture);
     }

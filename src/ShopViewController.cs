@@ -18,7 +18,9 @@ public class ShopViewController : MonoBehaviour
         {
             if (item != null)
             {
-                ShopItemView.AddCell(_panel, item, SelectedItemType.None);
+                var cell = new GameObject(_panel.name + "/" + item.Id).AddComponent<tk2dTextMesh>();
+                cell.transform.SetParent(_panel.transform);
+                cell.text = item.Id;
             }
         }
     }

@@ -57,17 +57,15 @@ namespace UnityEngine
             var behaviour = (MonoBehaviour)Activator.CreateInstance(type, true);
             behaviour.gameObject = this;
             behaviours.Add(behaviour);
-            // As a scene would: each serialized object field left empty gets an object of its own;
-            // a GameObject starts hidden, a component shown.
+            // As a scene would: each serialized object field left empty gets a hidden object of its own.
             for (var t = type; t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(behaviour) != null)
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(behaviour) != null
+                        || f.FieldType != typeof(GameObject) && !f.FieldType.IsSubclassOf(typeof(Component)))
                         continue;
-                    if (f.FieldType == typeof(GameObject))
-                        f.SetValue(behaviour, new GameObject(name + "/" + f.Name) { activeSelf = false });
-                    else if (f.FieldType.IsSubclassOf(typeof(Component)))
-                        f.SetValue(behaviour, new GameObject(name + "/" + f.Name).AddComponent(f.FieldType));
+                    var child = new GameObject(name + "/" + f.Name) { activeSelf = false };
+                    f.SetValue(behaviour, f.FieldType == typeof(GameObject) ? child : child.AddComponent(f.FieldType));
                 }
             Frames.starts.Add(behaviour);
             behaviour.Call("Awake");
