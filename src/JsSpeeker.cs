@@ -37,7 +37,7 @@ public class JsSpeeker : MonoBehaviour
         vk_name = name;
         if (change)
         {
-            PHPNetwork.I.GetProfile(user_id);
+            PHPNetwork.I.GetProfile(viewer_id);
         }
     }
 
