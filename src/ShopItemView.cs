@@ -15,13 +15,12 @@ public class ShopItemView : MonoBehaviour
     protected string _icoName;
     protected string _itemType;
 
-    public static ShopItemView AddCell(GameObject panel, Item item, SelectedItemType listType)
+    public static void AddCell(GameObject panel, Item item, SelectedItemType listType)
     {
         var cell = new GameObject(panel.name + "/" + item.Id).AddComponent<ShopItemView>();
         cell.transform.SetParent(panel.transform);
         cell.ListType = listType;
         cell.InitItem(item.Id, false);
-        return cell;
     }
 
     public virtual void InitItem(string id, bool initByCick, string type = null)
