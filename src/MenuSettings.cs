@@ -89,21 +89,11 @@ public class MenuSettings : MonoBehaviour
         yield return Application.RequestUserAuthorization(UserAuthorization.Microphone);
         _disabledMicrophone.SetActive(!Application.HasUserAuthorization(UserAuthorization.Microphone));
         _block.SetActive(false);
-        // The stored "micro1" flag toggles between "0" and "1" on each request, and a missing key
-        // becomes "0". The warning then follows the flag, replacing the permission result set just
-        // above.
-        if (PlayerPrefs.HasKey("micro1"))
+        // The stored "micro1" flag keeps the permission result, and the warning follows it.
+        if (Application.HasUserAuthorization(UserAuthorization.Microphone))
         {
-            if (PlayerPrefs.GetString("micro1") == "0")
-            {
-                PlayerPrefs.SetString("micro1", "1");
-                _disabledMicrophone.SetActive(false);
-            }
-            else
-            {
-                PlayerPrefs.SetString("micro1", "0");
-                _disabledMicrophone.SetActive(true);
-            }
+            PlayerPrefs.SetString("micro1", "1");
+            _disabledMicrophone.SetActive(false);
         }
         else
         {

@@ -106,7 +106,15 @@ public class PHPNetwork : MonoBehaviour
 		form.AddField("is_mobile", isMobile);
 
 		string[] hashValues = new string[] {uid.ToString(), shop_id.ToString()};
-		StartCoroutine(WaitingForResponse("consume_purchased_item.php", form, null, hashValues, callback, -1, true));
+		StartCoroutine(WaitingForResponse("consume_purchased_item.php", form, OnConsumePurchasedItem, hashValues, callback, -1, true));
+	}
+
+	void OnConsumePurchasedItem(string response, Action<bool> callback)
+	{
+		if (callback != null)
+		{
+			callback(response == "ok");
+		}
 	}
 	
 	public void GetMapState(int uid, string room_id, Action<string> callback = null)
@@ -136,7 +144,15 @@ public class PHPNetwork : MonoBehaviour
 		form.AddField("room_id", room_id);
 		form.AddField("data", data);
 		string[] hashValues = new string[] {uid.ToString(), room_id};
-		StartCoroutine(WaitingForResponse("set_map_state.php", form, null, hashValues, callback));
+		StartCoroutine(WaitingForResponse("set_map_state.php", form, OnSetMapState, hashValues, callback));
+	}
+
+	void OnSetMapState(string response, Action<bool> callback)
+	{
+		if (callback != null)
+		{
+			callback(response == "ok");
+		}
 	}
 	
 	public void GetUserRooms(int uid, Action<bool> callback = null)
@@ -144,7 +160,15 @@ public class PHPNetwork : MonoBehaviour
 		var form = new WWWForm();
 		form.AddField("uid", uid);
 		string[] hashValues = new string[] {uid.ToString()};
-		StartCoroutine(WaitingForResponse("get_user_rooms.php", form, null, hashValues, callback));
+		StartCoroutine(WaitingForResponse("get_user_rooms.php", form, OnGetUserRooms, hashValues, callback));
+	}
+
+	void OnGetUserRooms(string response, Action<bool> callback)
+	{
+		if (callback != null)
+		{
+			callback(!String.IsNullOrEmpty(response));
+		}
 	}
 	
 	public void ChangeProfile(string new_user_id, int uid, Action<bool> callback = null)
@@ -173,6 +197,10 @@ public class PHPNetwork : MonoBehaviour
 			ObscuredInt dd = 30;
 			PurchaseCoins(DataKeeper.BackendInfo.user.uid.ToString(), (int)dd);
         }
+		if (callback != null)
+		{
+			callback(response == "ok");
+		}
 	}
 	
 	public void GetProfile(string user_id, int uid = 0, Action<bool> callback = null)
@@ -279,7 +307,7 @@ public class PHPNetwork : MonoBehaviour
 
 		if (callback != null)
 		{
-			callback(true);
+			callback(!String.IsNullOrEmpty(response));
 		}
 	}
 	
@@ -364,6 +392,10 @@ public class PHPNetwork : MonoBehaviour
 			GetProfile(JsSpeeker.viewer_id);
 			Debug.Log("OnFinishTutorial");
 		}
+		if (callback != null)
+		{
+			callback(!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"));
+		}
 	}
 
 	public void PurchaseCoins(string uid, ObscuredInt delta, Action<bool> callback = null)
@@ -390,6 +422,10 @@ public class PHPNetwork : MonoBehaviour
 		}
 		if (!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"))
 			GetProfile(JsSpeeker.viewer_id);
+		if (callback != null)
+		{
+			callback(!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"));
+		}
 	}
 
 	public void SetOfferItems(string uid, byte pack_id, Action<bool> callback = null)
@@ -414,6 +450,10 @@ public class PHPNetwork : MonoBehaviour
 		{
 			GetProfile(JsSpeeker.viewer_id);
 			OfferManager.I.OnCloseBtnClick();
+		}
+		if (callback != null)
+		{
+			callback(!String.IsNullOrEmpty(response));
 		}
 	}
 
@@ -458,6 +498,10 @@ public class PHPNetwork : MonoBehaviour
 					NewRespawnOfferManager.I.CloseWindow();
 				}
             }
+		}
+		if (callback != null)
+		{
+			callback(!String.IsNullOrEmpty(response) && !response.Contains("No money"));
 		}
 	}
 

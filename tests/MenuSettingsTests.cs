@@ -37,19 +37,18 @@ public class MenuSettingsTests
     }
 
     [Fact]
-    public void MicrophoneButtonTogglesTheStoredFlag()
+    public void MicrophoneButtonStoresTheGrantedPermission()
     {
         PlayerPrefs.DeleteKey("micro1");
         var menu = Open();
         var click = typeof(MenuSettings).GetMethod("OnClickMicrophone", BindingFlags.Instance | BindingFlags.NonPublic);
-        click.Invoke(menu, null);
-        Frames.Play();
-        Assert.Equal("0", PlayerPrefs.GetString("micro1"));
-        Assert.True(Scene.Shown("settings/_disabledMicrophone"));
-        click.Invoke(menu, null);
-        Frames.Play();
-        Assert.Equal("1", PlayerPrefs.GetString("micro1"));
-        Assert.False(Scene.Shown("settings/_disabledMicrophone"));
+        for (int i = 0; i < 2; i++)
+        {
+            click.Invoke(menu, null);
+            Frames.Play();
+            Assert.Equal("1", PlayerPrefs.GetString("micro1"));
+            Assert.False(Scene.Shown("settings/_disabledMicrophone"));
+        }
     }
 
     [Fact]
