@@ -38,8 +38,8 @@ public static class DataKeeper
     public static List<ShopItem> WeaponsListShopItems = new List<ShopItem>();
     public static List<ShopItem> ArmorsListShopItems = new List<ShopItem>();
     public static List<ShopItem> CarsListShopItems = new List<ShopItem>();
-    public static List<ShopItem> MedLisShopItemst = new List<ShopItem>();
-    public static List<ShopItem> PremLisShopItemst = new List<ShopItem>();
+    public static List<ShopItem> MedListShopItems = new List<ShopItem>();
+    public static List<ShopItem> PremListShopItems = new List<ShopItem>();
     public static List<ShopItem> CoinsPackInfo = new List<ShopItem>();
     public static List<ShopItem> OffersItems = new List<ShopItem>();
     public static List<ShopItem> SurvPacksItems = new List<ShopItem>();

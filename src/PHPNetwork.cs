@@ -348,10 +348,10 @@ public class PHPNetwork : MonoBehaviour
 						DataKeeper.CarsListShopItems.Add(DataKeeper.ShopItems[k]);
 						break;
 					case "med":
-						DataKeeper.MedLisShopItemst.Add(DataKeeper.ShopItems[k]);
+						DataKeeper.MedListShopItems.Add(DataKeeper.ShopItems[k]);
 						break;
 					case "prem":
-						DataKeeper.PremLisShopItemst.Add(DataKeeper.ShopItems[k]);
+						DataKeeper.PremListShopItems.Add(DataKeeper.ShopItems[k]);
 						break;
 					case "coins":
 						DataKeeper.CoinsPackInfo.Add(DataKeeper.ShopItems[k]);
