@@ -21,16 +21,16 @@ public class InventoryEqupmentItemView : ShopItemView {
 
     /// <summary>
     /// Registers the item in equipment and adds this slot's select sprite to the shared list, so
-    /// UnSelectAllItems can hide it. initByCick also refreshes the backpack view when this is the
+    /// UnSelectAllItems can hide it. initByClick also refreshes the backpack view when this is the
     /// backpack slot.
     /// </summary>
-    public override void InitItem(string id, bool initByCick, string type = null)
+    public override void InitItem(string id, bool initByClick, string type = null)
     {
         _ico.gameObject.SetActive(true);
         BaseInit(id, type);
         InventoryDMManager.I.AddItemToEquipment(_item);
         InventoryDMManager.I.selectSpritesRef.Add(_selectTexture);
-        if (initByCick)
+        if (initByClick)
         {
             IfBackPackChange();
         }

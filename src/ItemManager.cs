@@ -71,12 +71,12 @@ public class ItemManager : MonoBehaviour
     }
 
 
-    public List<Item> GetListItemsByIds(List<ShopItem> itemsIdArray)
+    public List<Item> GetListItemsByIds(List<ShopItem> shopItems)
     {
         List<Item> items = new List<Item>();
-        for (int i = 0; i < itemsIdArray.Count; i++)
+        for (int i = 0; i < shopItems.Count; i++)
         {
-            Item _item = Info.GetItemInfo(itemsIdArray[i].name_id);           
+            Item _item = Info.GetItemInfo(shopItems[i].name_id);           
             items.Add(_item);
         }
         return items;
@@ -153,9 +153,9 @@ public class ItemManager : MonoBehaviour
     }
 
 
-    public Item GetItemByShopItemId(int shopItemNameId)
+    public Item GetItemByShopItemId(int shopItemId)
     {
-        return Info.GetItemInfo(DataKeeper.ShopItems.Find(x => x.id == shopItemNameId).name_id);        
+        return Info.GetItemInfo(DataKeeper.ShopItems.Find(x => x.id == shopItemId).name_id);        
     }
 
     public static void ClearScrollPanel(Transform panel)

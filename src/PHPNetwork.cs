@@ -17,7 +17,7 @@ public class PHPNetwork : MonoBehaviour
 	delegate void RequestCallback<T>(string response, Action<T> callback);
 	
 	private bool _isProcessingRequest;
-	private byte costylGetProfileCount;
+	private byte getProfileCount;
 	//===INITIALIZATION =============
 
 	private static string db_url = "https://static2.backend.example/unturned2/";
@@ -295,13 +295,13 @@ public class PHPNetwork : MonoBehaviour
 					MainMenuController.I.EnableMenu();
 				}
 
-				if (name_for_chat != PhotonChatUI.ChatUI.chatName && costylGetProfileCount > 0 &&
+				if (name_for_chat != PhotonChatUI.ChatUI.chatName && getProfileCount > 0 &&
 				    DataKeeper.BackendInfo.user.nick_change == 0 && PhotonChatUI.ChatUI.Instance != null)
 				{
 					PhotonChatUI.ChatUI.Instance.RecconnectWithNewName(name_for_chat);
 				}
 
-				costylGetProfileCount++;
+				getProfileCount++;
 			}
 		}
 

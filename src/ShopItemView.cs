@@ -23,7 +23,7 @@ public class ShopItemView : MonoBehaviour
         cell.InitItem(item.Id, false);
     }
 
-    public virtual void InitItem(string id, bool initByCick, string type = null)
+    public virtual void InitItem(string id, bool initByClick, string type = null)
     {
         _ico.gameObject.SetActive(true);
         BaseInit(id, type);
