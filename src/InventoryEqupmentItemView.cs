@@ -233,9 +233,8 @@ public class InventoryEqupmentItemView : ShopItemView {
 
     public void ToggleBackLight(bool flag)
     {
-        // The backlight stays off on the slot whose item is already the current item. The object
-        // cast makes this a reference comparison.
-        if (flag && InventoryDMManager.I.GetCurrentItem() == (object) _item)
+        // The backlight stays off on the slot whose item is already the current item.
+        if (flag && InventoryDMManager.I.GetCurrentItem() == _item)
             return;
         backlightObj.SetActive(flag);
     }

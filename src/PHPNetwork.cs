@@ -194,8 +194,7 @@ public class PHPNetwork : MonoBehaviour
 		{
 			JsSpeeker.I._vk_name(SA_Singleton<SPFacebook>.instance.userInfo.Id);
 			JsSpeeker.I._vk_nick(null);
-			ObscuredInt dd = 30;
-			PurchaseCoins(DataKeeper.BackendInfo.user.uid.ToString(), (int)dd);
+			PurchaseCoins(DataKeeper.BackendInfo.user.uid.ToString(), 30);
         }
 		if (callback != null)
 		{
@@ -207,13 +206,12 @@ public class PHPNetwork : MonoBehaviour
 	{
 		var form = new WWWForm();
 
-		string sn =SN;
 		form.AddField("user_id", user_id);
-		form.AddField("sn", sn);
+		form.AddField("sn", SN);
 
 		if (!String.IsNullOrEmpty(JsSpeeker.vk_name))
 		{
-			Debug.Log("GetProfile: " + user_id + " --- " + JsSpeeker.vk_name + "---" + sn);
+			Debug.Log("GetProfile: " + user_id + " --- " + JsSpeeker.vk_name + "---" + SN);
 			form.AddField("name", JsSpeeker.vk_name);
 		}
 		if (uid > 0)
@@ -402,7 +400,7 @@ public class PHPNetwork : MonoBehaviour
 	{
 		var form = new WWWForm();
 		form.AddField("uid", uid);
-		form.AddField("delta", (int)delta);
+		form.AddField("delta", delta);
 
 		string[] hashValues = new string[] {uid, delta.ToString()};
 
@@ -564,8 +562,7 @@ public class PHPNetwork : MonoBehaviour
 	
 	public void SetItems(int uid, string items, string items_dm, Action<bool> callback = null)
 	{
-		var callback1 = callback;
-		SetProfile(uid, items, items_dm, null, null, 0, null, callback1);
+		SetProfile(uid, items, items_dm, null, null, 0, null, callback);
 	}
 
 	void SetProfile(int uid, string items = null, string items_dm = null, string last_room_id = null,
@@ -659,7 +656,6 @@ public class PHPNetwork : MonoBehaviour
 		}
 
 		var form = new WWWForm();
-		string sn = SN;
 		form.AddField("user_id", user_id);
 
 		form.AddField("msg_id", msg_id);
