@@ -89,17 +89,8 @@ public class MenuSettings : MonoBehaviour
         yield return Application.RequestUserAuthorization(UserAuthorization.Microphone);
         _disabledMicrophone.SetActive(!Application.HasUserAuthorization(UserAuthorization.Microphone));
         _block.SetActive(false);
-        // The stored "micro1" flag keeps the permission result, and the warning follows it.
-        if (Application.HasUserAuthorization(UserAuthorization.Microphone))
-        {
-            PlayerPrefs.SetString("micro1", "1");
-            _disabledMicrophone.SetActive(false);
-        }
-        else
-        {
-            PlayerPrefs.SetString("micro1", "0");
-            _disabledMicrophone.SetActive(true);
-        }
+        // The stored "micro1" flag keeps the permission result that the warning above shows.
+        PlayerPrefs.SetString("micro1", Application.HasUserAuthorization(UserAuthorization.Microphone) ? "1" : "0");
     }
 
     public void ChangeNickName()
