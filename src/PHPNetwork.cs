@@ -385,14 +385,15 @@ public class PHPNetwork : MonoBehaviour
 
 	void OnFinishTutorial(string response, Action<bool> callback)
 	{
-		if (!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"))
+		bool success = !String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins");
+		if (success)
 		{
 			GetProfile(JsSpeeker.viewer_id);
 			Debug.Log("OnFinishTutorial");
 		}
 		if (callback != null)
 		{
-			callback(!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"));
+			callback(success);
 		}
 	}
 
@@ -418,11 +419,12 @@ public class PHPNetwork : MonoBehaviour
 		{
 			PurchaseGoldManager.I.ToggleBlockWindow(false);
 		}
-		if (!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"))
+		bool success = !String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins");
+		if (success)
 			GetProfile(JsSpeeker.viewer_id);
 		if (callback != null)
 		{
-			callback(!String.IsNullOrEmpty(response) && !response.Contains("error_negative_coins"));
+			callback(success);
 		}
 	}
 
@@ -476,7 +478,8 @@ public class PHPNetwork : MonoBehaviour
 		{
 			MenuShopManager.I.PurchBlockWindow.SetActive(false);
 		}
-		if (!String.IsNullOrEmpty(response) && !response.Contains("No money"))
+		bool success = !String.IsNullOrEmpty(response) && !response.Contains("No money");
+		if (success)
 		{
 			GetProfile(JsSpeeker.viewer_id);
 
@@ -499,7 +502,7 @@ public class PHPNetwork : MonoBehaviour
 		}
 		if (callback != null)
 		{
-			callback(!String.IsNullOrEmpty(response) && !response.Contains("No money"));
+			callback(success);
 		}
 	}
 
